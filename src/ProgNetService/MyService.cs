@@ -6,19 +6,13 @@ using System.Configuration.Install;
 
 using BaseEngine;
 using BaseTypes;
-using NSRec;
-using SAL.Windows;
 using CommonWin32;
 using CommonWin32.ProgDvbExtAPI;
 using CommonWin32.ProgService;
-using ProgDvbExtAPI.Settings;
 using CPC.Engines;
 using CPC.Engines.MultiChannel;
 using CPC.Engines.ProgEngine;
-using CPC.Engines.Preferences;
-using CPC.Engines.Status;
 using CPC.Scheduler;
-using Scheduling;
 using NoPCLImp;
 namespace NetSchedulerService
 {

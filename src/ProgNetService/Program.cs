@@ -2,7 +2,6 @@ using System;
 using Microsoft.Win32;
 using System.ServiceProcess;
 using System.Configuration.Install;
-using WidgetsGraph.Data;
 using Tools;
 using NoPCL;
 using NoPCLImp;

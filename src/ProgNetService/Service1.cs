@@ -2,7 +2,6 @@ using System.ServiceProcess;
 using System.Configuration.Install;
 
 using CommonWin32.ProgDvbExtAPI;
-using NSRec;
 using NoPCLImp;
 namespace NetSchedulerService
 {

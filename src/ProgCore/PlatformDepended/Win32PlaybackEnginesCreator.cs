@@ -1,11 +1,7 @@
 using CommonWin32;
 
-using InterfaceHolders;
 using BaseEngine;
 using CPC.Engines;
-using CPC.Engines.Preferences;
-using CPC.Engines.Status;
-using CPC.Engines.MP;
 using CPC.Engines.ProgEngine;
 using UIC.Engines.ProgEngine.UIPlayerForProgEngine.MediaPlayerPlus;
 using CPC.PlatformDepended;

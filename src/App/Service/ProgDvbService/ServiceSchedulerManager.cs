@@ -2,7 +2,7 @@ using CPC;
 using NoPCL;
 using CPC.Scheduler;
 using CPC.Engines.Settings;
-using CPC.Engines.Main;
+using static CPC.Engines.Main;
 using System;
 using System.Linq;
 using System.Threading;
@@ -76,7 +76,7 @@ namespace NetSchedulerService
 
             NoPCLImp.NoPLCImpementation.Init(null);
 
-            CPC.Customization.GlobalCPC.CpcPlatform = Customization.ECpcPlatform.Win;
+            CPC.Customization.GlobalCPC.CpcPlatform = CPC.Customization.ECpcPlatform.Win;
 
             EngineAndProvidersManager.PreinitCPC();
 

@@ -1,0 +1,8 @@
+namespace CPC.Engines
+{
+	public enum EPlaybackEngineType { ENGINE_TYPE_PROGENGINE }
+
+	public class GetUrlBaseCommandResultImpl
+	{
+	}
+}

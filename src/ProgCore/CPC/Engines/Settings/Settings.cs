@@ -1,0 +1,4 @@
+namespace CPC.Engines.Settings
+{
+	public enum ELoggingLevel { Disabled, Normal, Full }
+}

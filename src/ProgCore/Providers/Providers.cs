@@ -1,0 +1,53 @@
+using System;
+using BaseEngine;
+using BaseTypes;
+
+namespace Providers
+{
+	public class MetaProvider { }
+
+	public class TvSourceItem
+	{
+		public enum EObjectFindMode { OBJECT_MODE_DEVICE, OBJECT_MODE_ALL }
+	}
+
+	// What the engine needs of a provider to tune: its device.
+	public class ProviderParams
+	{
+		public DeviceID m_DevID;
+		public string m_Name;
+
+		public override string ToString()
+		{
+			return m_DevID.m_ID + ":" + m_Name;
+		}
+	}
+}
+
+namespace Providers.Satellite.Objects
+{
+	public class Lnb { }
+	public class Positioner { }
+	public class Switch { }
+}
+
+namespace Providers.OTTBase
+{
+	public class GetUrlBaseParams
+	{
+		public GraphID m_GraphID;
+		public Channel m_Channel;
+		public Channel m_SourceChannel;
+		public DateTime m_UtcTime;
+		public EPlayerWay m_Way;
+
+		public GetUrlBaseParams(GraphID graphID, Channel channel, Channel sourceChannel, DateTime utcTime, EPlayerWay way)
+		{
+			m_GraphID = graphID;
+			m_Channel = channel;
+			m_SourceChannel = sourceChannel;
+			m_UtcTime = utcTime;
+			m_Way = way;
+		}
+	}
+}

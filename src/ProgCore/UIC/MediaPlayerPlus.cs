@@ -1,0 +1,5 @@
+namespace UIC.Engines.ProgEngine.UIPlayerForProgEngine.MediaPlayerPlus
+{
+	public class BaseUIPlayerImplementation { }
+	public class MediaPlayerOwnerForEngine { }
+}
