@@ -14,12 +14,6 @@ namespace NoPCLImp
 		{
 			return new PclFolderImp(path);
 		}
-
-		// The Windows callers write '\' into paths; under Mono the separator is '/'.
-		internal static string LocalPath(string path)
-		{
-			return path.Replace('\\', Path.DirectorySeparatorChar);
-		}
 	}
 
 	public class PclFileImp : PclFile
@@ -28,7 +22,7 @@ namespace NoPCLImp
 
 		public PclFileImp(string path)
 		{
-			m_Path = NoPLCImpementation.LocalPath(path);
+			m_Path = path;
 		}
 
 		public override string GetPath()
@@ -43,7 +37,7 @@ namespace NoPCLImp
 
 		public PclFolderImp(string path)
 		{
-			m_Path = NoPLCImpementation.LocalPath(path);
+			m_Path = path;
 		}
 
 		public override string GetPath()
