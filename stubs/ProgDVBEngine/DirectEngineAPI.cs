@@ -194,7 +194,7 @@ namespace EngineWrapper.ProgEngine
 		}
 
 		// Strings go to the back API as native UTF-16 pointers, as from the engine.
-		static bool CallWithStrings(Func<IntPtr[], bool> call, params string[] s)
+		internal static T CallWithStrings<T>(Func<IntPtr[], T> call, params string[] s)
 		{
 			IntPtr[] p = s.Select(Marshal.StringToHGlobalUni).ToArray();
 			try

@@ -58,19 +58,10 @@ namespace ProgNetService.Tests
 			m_Engine = engine;
 		}
 
-		// Calls the engine's entry point with strings as native UTF-16, as the engine does.
+		// The engine's strings come as native UTF-16.
 		static T Native<T>(Func<IntPtr[], T> call, params string[] s)
 		{
-			IntPtr[] p = s.Select(Marshal.StringToHGlobalUni).ToArray();
-			try
-			{
-				return call(p);
-			}
-			finally
-			{
-				foreach (IntPtr x in p)
-					Marshal.FreeHGlobal(x);
-			}
+			return DirectEngineAPI.CallWithStrings(call, s);
 		}
 
 		[Fact]

@@ -13,6 +13,7 @@ namespace CPC.Engines.MultiChannel
 	public abstract class MultiChannelManagerBase
 	{
 		public static MultiChannelManagerBase g_MultiChannelManagerBase;
+		static UpdateRecordStateHandler g_OnRecordEnd;
 
 		public abstract IBackgroundRecordPage IMultiChannelCreator_CreateBackgroundRecordPage(MultiChannelManagerBase m, BackgroundPageStatic recStatci);
 		public abstract IPipPanelsPage IMultiChannelCreator_CreatePipPanelsPage(MultiChannelManagerBase m, PipPanelsPageStatic pipStatic);
@@ -21,14 +22,16 @@ namespace CPC.Engines.MultiChannel
 		protected abstract void OnRemoveOfLastPlaybackGraph();
 		protected abstract void ChangeCurrentGraphForOSD(GraphID currentGraphID);
 
-		// When a recording ends with no other left, the last graph goes.
+		// When a recording ends with no other left, the last graph goes. The newest manager gets the event.
 		public void InitEvents()
 		{
-			StaticEngineEvents.UpdateRecordState += (id, type, fname, cmd) =>
+			StaticEngineEvents.UpdateRecordState -= g_OnRecordEnd;
+			g_OnRecordEnd = (id, type, fname, cmd) =>
 			{
 				if (type != ERecordUpdateType.STARTED && !RecordProcessID.IsAnyRecording())
 					OnRemoveOfLastPlaybackGraph();
 			};
+			StaticEngineEvents.UpdateRecordState += g_OnRecordEnd;
 		}
 	}
 }
