@@ -28,10 +28,10 @@ namespace ProgNetService.Tests
 				File.WriteAllText(h.Data + "Channels/Epg.txt", "1:11778:1001|" + DateTime.UtcNow.AddMinutes(-1).ToString("yyyy-MM-dd HH:mm") + "|30|Tagesschau\n");
 				File.WriteAllLines(h.Data + "Scheduler.txt", new[]
 				{
-					"1|News|1:11778:1001|" + At(3) + "|00:00:03|Shut|",
-					"2|Film|1:11778:1002|" + At(4) + "|00:00:05||",
-					"3|Nothing|1:11778:9999|" + At(3) + "|00:00:03||",
-					"4|Late|1:11778:1002|" + At(10) + "|00:00:02|Sleep|",
+					"1|News|1:11778:1001|" + At(5) + "|00:00:03|Shut|",
+					"2|Film|1:11778:1002|" + At(6) + "|00:00:05||",
+					"3|Nothing|1:11778:9999|" + At(5) + "|00:00:03||",
+					"4|Late|1:11778:1002|" + At(12) + "|00:00:02|Sleep|",
 					"5|Gone|1:11778:1001|" + At(-60) + "|00:00:10||"
 				});
 				h.Start();
