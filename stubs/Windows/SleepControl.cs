@@ -5,8 +5,6 @@ namespace CommonWin32
 {
 	public static class SleepControl
 	{
-		public static int g_Requests;
-
 		public static void PowerOff(bool force)
 		{
 			Request("Power off" + (force ? " (forced)" : ""));
@@ -19,7 +17,6 @@ namespace CommonWin32
 
 		static void Request(string what)
 		{
-			g_Requests++;
 			SchedulerProcessor.Log("SleepControl stand-in: " + what + " requested");
 		}
 	}

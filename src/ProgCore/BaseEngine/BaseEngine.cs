@@ -8,9 +8,9 @@ namespace BaseEngine
 {
 	public enum ERecordUpdateType { STARTED, COMPLITED, ERROR }
 
-	public enum ERecordResult { OK, RecordError, PathError }
+	public enum ERecordResult { OK, RecordError }
 
-	public enum ERecordStatus { None, Recording, Complited, Error }
+	public enum ERecordStatus { None, Recording, Complited }
 
 	public enum ESetChildChannelMode { NoChildID, STREAM_CHANNEL_CHANGE_BY_QUALITY }
 
@@ -28,7 +28,6 @@ namespace BaseEngine
 		public static GraphID Current() { return new GraphID(-1); }
 		public bool IsInvalid { get { return m_ID == 0; } }
 		public bool IsGood { get { return m_ID > 0; } }
-		public override string ToString() { return m_ID.ToString(); }
 	}
 
 	public class GraphDescription

@@ -50,10 +50,5 @@ namespace BaseEngine
 					g_Active.Add(id);
 			}
 		}
-
-		public override string ToString()
-		{
-			return m_GraphID + "/" + m_RecordID;
-		}
 	}
 }

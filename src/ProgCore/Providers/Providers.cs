@@ -8,7 +8,7 @@ namespace Providers
 
 	public class TvSourceItem
 	{
-		public enum EObjectFindMode { OBJECT_MODE_DEVICE, OBJECT_MODE_ALL }
+		public enum EObjectFindMode { OBJECT_MODE_ALL }
 	}
 
 	// What the engine needs of a provider to tune: its device.
