@@ -76,7 +76,7 @@ namespace EPG
 		public static RecordFileNameGenerator.EpgParams GetEpgItemForRecord(ChannelID id, DateTime utc)
 		{
 			EpgEvent e = MainStorage.FindEvent(id, utc);
-			return e == null ? null : new RecordFileNameGenerator.EpgParams { m_Title = e.m_Title, m_UtcStart = e.m_UtcStart };
+			return e == null ? null : new RecordFileNameGenerator.EpgParams { m_Title = e.m_Title };
 		}
 	}
 }

@@ -35,19 +35,12 @@ namespace Providers.OTTBase
 {
 	public class GetUrlBaseParams
 	{
-		public GraphID m_GraphID;
 		public Channel m_Channel;
-		public Channel m_SourceChannel;
-		public DateTime m_UtcTime;
-		public EPlayerWay m_Way;
 
+		// The provider checks the channel to open; the graph, source channel, time and way are the caller's context.
 		public GetUrlBaseParams(GraphID graphID, Channel channel, Channel sourceChannel, DateTime utcTime, EPlayerWay way)
 		{
-			m_GraphID = graphID;
 			m_Channel = channel;
-			m_SourceChannel = sourceChannel;
-			m_UtcTime = utcTime;
-			m_Way = way;
 		}
 	}
 }

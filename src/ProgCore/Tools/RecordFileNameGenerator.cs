@@ -11,7 +11,6 @@ namespace Tools
 		public class EpgParams
 		{
 			public string m_Title;
-			public DateTime m_UtcStart;
 		}
 
 		public static RecordFileNameGenerator _m = new RecordFileNameGenerator();
