@@ -52,5 +52,30 @@ namespace ProgNetService.Tests
 				Assert.Contains("SleepControl stand-in: Sleep requested", h.Log);
 			}
 		}
+
+		// One tuner receives one transponder: without dual tuner mode Film (another transponder) waits for News to end.
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void DualTunerModeDecidesWhetherOtherTranspondersRecordAtOnce(bool dual)
+		{
+			using (ServiceHost h = new ServiceHost(dual ? "[Options]\nDualTunerEnabled=1\n" : ""))
+			{
+				File.AppendAllText(h.Data + "Channels/ChannelList.txt", "1:12109:2001|Arte|DVBS|\n");
+				File.WriteAllLines(h.Data + "Scheduler.txt", new[]
+				{
+					"1|News|1:11778:1001|" + At(6) + "|00:00:04||",
+					"2|Film|1:12109:2001|" + At(7) + "|00:00:06||"
+				});
+				h.Start();
+				ServiceHost.WaitFor(() => h.Log.Contains("Recorded: Film"), 30);
+				h.Stop();
+
+				Assert.Equal(!dual, h.Log.IndexOf("Record: 2|Film") > h.Log.IndexOf("Recorded: News"));
+				string[] files = Directory.GetFiles(h.Data + "Record").OrderBy(f => f).ToArray();
+				AssertSize(files[0], dual ? 6 : 3);
+				AssertSize(files[1], 4);
+			}
+		}
 	}
 }

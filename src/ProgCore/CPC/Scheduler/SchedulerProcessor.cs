@@ -76,8 +76,9 @@ namespace CPC.Scheduler
 					Log("Ended before it was recorded: " + item.m_Name);
 					Finish(item, SchedulerItem.EState.Done);
 				}
-				else
-					Record(item, now);
+				else if (g_Params.m_PipMode || !g_Items.Exists(i => i.m_RecordID != null && (i.m_ChannelID.m_DevID.m_ID != item.m_ChannelID.m_DevID.m_ID
+					|| i.m_ChannelID.m_TransponderID != item.m_ChannelID.m_TransponderID)))
+					Record(item, now); // one tuner receives one transponder: without dual tuner mode the item waits
 			}
 			if (g_bEngineStarted && g_Params != null && !g_Items.Exists(i => i.m_RecordID != null))
 			{
