@@ -189,6 +189,7 @@ namespace NetSchedulerService
 
 		public static void PreinitCPC()
 		{
+			Win32PlatformDependedCode.Win32PlatformDependedCodeManager.PreInit();
             if (EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi != null)
                 EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi.OsWrapper.EnAPI_EnableLog(ServiceTools.GetLogsDirectoryPathAndRemeveOld(""), ServiceTools.IsLogsEnabled() ? 1 : 0);
             CPC.CpcApi2.Init(new CDCPCOwner());

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using BaseEngine;
 using BaseTypes;
+using CPC.PlatformDepended;
 using CPC.Scheduler;
 using NoPCLImp;
 using Tools;
@@ -68,6 +69,25 @@ namespace ProgNetService.Tests
 			}
 		}
 
+		// Plays the OS scheduler: the items that it is given a wake-up job for.
+		class OsJobs : ISchedulerPlatformApi
+		{
+			internal List<int> Added = new List<int>();
+
+			public override bool AddSchedulerJobInOs(SchedulerItem item)
+			{
+				Added.Add(item.m_ID);
+				return true;
+			}
+
+			public override bool DeleteSchedulerJobInOS(SchedulerItem item)
+			{
+				return true;
+			}
+		}
+
+		static OsJobs g_OsJobs;
+
 		static string Line(int id, int startMinutes, int minutes, string cmdAndState)
 		{
 			return id + "|Item" + id + "|1:11778:100" + id + "|" + DateTime.Now.AddMinutes(startMinutes).ToString("yyyy-MM-dd HH:mm:ss") + "|" + TimeSpan.FromMinutes(minutes) + "|" + cmdAndState;
@@ -80,7 +100,7 @@ namespace ProgNetService.Tests
 
 		static SCreateInstanceParams2 Start(Performance perf, params string[] lines)
 		{
-			Win32PlatformDependedCode.Win32PlatformDependedCodeManager.PreInit();
+			ISchedulerPlatformApi.g_Api = g_OsJobs = new OsJobs();
 			string dir = Path.Combine(Path.GetTempPath(), "progsched-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
 			File.WriteAllLines(Path.Combine(dir, SchedulerProcessor.ScheduleFileName), lines);
@@ -95,6 +115,7 @@ namespace ProgNetService.Tests
 			Performance perf = new Performance();
 			SCreateInstanceParams2 p = Start(perf, Line(1, 60, 30, "|"), Line(2, -1, 11, "Shut|"), Line(3, -120, 10, "|"), Line(4, -1, 30, "|Done"));
 			string dir = p.m_DataPath.GetPath();
+			Assert.Equal(new[] { 1, 2, 3 }, g_OsJobs.Added);
 			SchedulerProcessor.OnTimer();
 			SchedulerProcessor.OnTimer();
 			Assert.Equal(new[] { "engine True", "channel 2 1:11778:1002", "record 2 600 1" }, perf.Calls);

@@ -52,6 +52,8 @@ namespace CPC.Scheduler
 			g_Params = p;
 			g_Items = items;
 			g_bEngineStarted = false;
+			foreach (SchedulerItem item in items.Where(i => i.m_State == SchedulerItem.EState.Waiting))
+				ISchedulerPlatformApi.g_Api.AddSchedulerJobInOs(item);
 			Log(String.Format("Scheduler started: {0} items", items.Count));
 			return true;
 		}
@@ -97,7 +99,6 @@ namespace CPC.Scheduler
 				return;
 			}
 			g_bEngineStarted = true;
-			ISchedulerPlatformApi.g_Api.AddSchedulerJobInOs(item);
 			bool isError;
 			GraphID gr = cp.ICommandPerformance_SetChannel(item, now, new SSetChannelParams { m_ChannelID = item.m_ChannelID }, out isError);
 			if (isError)
