@@ -27,7 +27,7 @@ namespace ChList
 				return;
 			foreach (string line in File.ReadAllLines(fname))
 			{
-				if (line.Trim().Length > 0 && !line.StartsWith("#"))
+				if (line.Trim().Length > 0)
 					m_Channels.Add(Channel0.Parse(line).ToNormalChannel());
 			}
 		}

@@ -28,7 +28,7 @@ namespace EPG
 			foreach (string line in File.ReadAllLines(fname))
 			{
 				string[] a = line.Split('|');
-				if (a.Length < 4 || line.StartsWith("#"))
+				if (a.Length < 4)
 					continue;
 				AddEvent(new EpgEvent
 				{

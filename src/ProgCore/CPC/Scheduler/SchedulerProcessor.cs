@@ -42,7 +42,7 @@ namespace CPC.Scheduler
 			try
 			{
 				if (File.Exists(FileName(p)))
-					items = File.ReadAllLines(FileName(p)).Where(l => l.Trim().Length > 0 && !l.StartsWith("#")).Select(SchedulerItem.Parse).ToList();
+					items = File.ReadAllLines(FileName(p)).Where(l => l.Trim().Length > 0).Select(SchedulerItem.Parse).ToList();
 			}
 			catch (Exception e)
 			{
