@@ -1,5 +1,5 @@
 // Stand-in for the native ProgDVB engine (the C++ DVB engine) and its P/Invoke binding.
-// It offers one virtual tuner that receives any channel, tunes by handing out graph ids, and records:
+// It offers one virtual tuner, device 1 (DVB-S), that receives any channel of it, tunes by handing out graph ids, and records:
 // it writes MPEG-TS null packets (RateBytesPerSecond a second) for the duration it is given, then
 // reports completion through DirectEngineApiBackApi, as the native engine does.
 using System;
