@@ -10,8 +10,8 @@ namespace ProgNetService.Tests
 		{
 			using (ServiceHost h = new ServiceHost())
 			{
-				Assert.Contains("Install: NetSchedulerService.ProjectInstaller", ServiceHost.Run("mono", "ProgNetService.exe install", h.Dir));
-				Assert.Contains("Uninstall: NetSchedulerService.ProjectInstaller", ServiceHost.Run("mono", "ProgNetService.exe uninstall", h.Dir));
+				Assert.Contains("Install done: ", ServiceHost.Run("mono", "ProgNetService.exe install", h.Dir));
+				Assert.Contains("Uninstall done: ", ServiceHost.Run("mono", "ProgNetService.exe uninstall", h.Dir));
 			}
 		}
 
