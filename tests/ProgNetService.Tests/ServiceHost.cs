@@ -53,11 +53,24 @@ namespace ProgNetService.Tests
 			WaitFor(() => File.Exists(Data + "ProgService.server") && (waitFor == null || Log.Contains(waitFor)), 20);
 		}
 
+		// mono-service catches TERM only after OnStart has returned, and misses one that comes before it waits: send TERM until the service ends.
 		public void Stop()
 		{
-			Run("kill", "-TERM " + m_Service.Id, Dir);
-			Assert.True(m_Service.WaitForExit(20000), "the service did not end");
+			WaitFor(CatchesTerm, 20);
+			for (int i = 0; i < 20 && !m_Service.HasExited; i++)
+			{
+				Run("kill", "-TERM " + m_Service.Id, Dir);
+				m_Service.WaitForExit(1000);
+			}
+			Assert.True(m_Service.HasExited, "the service did not end");
 			m_Service = null;
+		}
+
+		bool CatchesTerm()
+		{
+			string status = File.ReadAllText("/proc/" + m_Service.Id + "/status");
+			int i = status.IndexOf("SigCgt:\t") + 8;
+			return (Convert.ToUInt64(status.Substring(i, 16), 16) & (1UL << 14)) != 0;
 		}
 
 		public static void WaitFor(Func<bool> done, int seconds)
