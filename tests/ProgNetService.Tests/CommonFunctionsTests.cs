@@ -28,7 +28,7 @@ namespace ProgNetService.Tests
 		public void StoreTypeChoosesTheDataFolder()
 		{
 			string path = Path.Combine(Path.GetTempPath(), "progdata-" + Guid.NewGuid().ToString("N")) + "/";
-			Assert.Equal(path, Look("[Main]\nStoreType=Path\nStorePath=" + path));
+			Assert.Equal(path, Look("[Main]\nStoreType=Path\nStorePath=" + path.TrimEnd('/')));
 			Assert.True(Directory.Exists(path + "Record") && Directory.Exists(path + "ts") && Directory.Exists(path + "Channels"));
 			Directory.Delete(path, true);
 			Assert.Equal(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "/ProgDVB/", Look("[Main]\nStoreType=All\n"));

@@ -69,6 +69,7 @@ namespace CommonWin32
 
             if (sMode == "path")
             {
+                sPath = sPath.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
             }
             else if (sMode == "all")
             {
