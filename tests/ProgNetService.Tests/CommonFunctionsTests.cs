@@ -56,6 +56,17 @@ namespace ProgNetService.Tests
 			{
 				Directory.Delete(Root + "data", true);
 			}
+
+			// data/ can't be made: the common folder serves instead
+			File.WriteAllText(Root + "data", "");
+			try
+			{
+				Assert.Equal(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "/ProgDVB/", Look("[Main]\nStoreType=Portable\n"));
+			}
+			finally
+			{
+				File.Delete(Root + "data");
+			}
 		}
 
 		[Fact]

@@ -96,6 +96,7 @@ namespace CommonWin32
                         }
                         catch
                         {
+                            throw;
                         }
                     }
                     else
