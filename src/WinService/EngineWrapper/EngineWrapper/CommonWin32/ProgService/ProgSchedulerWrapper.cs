@@ -83,7 +83,8 @@ namespace CommonWin32.ProgService
 				}
 				if (req == "take" || req == "force")
 				{
-					g_Log.Write("UI request: " + req);
+					if (g_Log != null)
+						g_Log.Write("UI request: " + req);
 					return req == "take" ? 0 : 1;
 				}
 				int left = (int)(end - DateTime.UtcNow).TotalMilliseconds;
