@@ -331,7 +331,7 @@ namespace NetSchedulerService
         }
 
 
-        GraphID GetChaphByChannelID(ChannelID chID)
+        GraphID GetGraphByChannelID(ChannelID chID)
         {
             BaseEngine.GraphDescriptionList dl =
                 Engines.Current.Engine_GetGraphDescriptionList();
@@ -370,7 +370,7 @@ namespace NetSchedulerService
 
 
 
-            var gChID = GetChaphByChannelID(p.m_ChannelID);
+            var gChID = GetGraphByChannelID(p.m_ChannelID);
 
             if (gChID.IsInvalid)
             {
