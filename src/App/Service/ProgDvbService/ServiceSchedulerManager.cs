@@ -82,9 +82,9 @@ namespace NetSchedulerService
 
 
             PclFolder logPath = API.Owner.Folder_FromPath(ServiceTools.GetLogsDirectoryPathAndRemeveOld("")) ;
-            int _bLogsEnabled = ServiceTools.IsLogsEnabled() ? 1 : 0;
-            SchedulerProcessor.InitLog(logPath, (_bLogsEnabled>0));
-            StartupLog._mWR = new StartupLog(logPath, "Startups.log",_bLogsEnabled>0);
+            bool bLogsEnabled = ServiceTools.IsLogsEnabled();
+            SchedulerProcessor.InitLog(logPath, bLogsEnabled);
+            StartupLog._mWR = new StartupLog(logPath, "Startups.log", bLogsEnabled);
 
 
 
@@ -116,7 +116,7 @@ namespace NetSchedulerService
         
         private bool StartScheduler()
         {
-            SCreateInstanceParams2 _Params = new SCreateInstanceParams2()
+            SCreateInstanceParams2 param = new SCreateInstanceParams2()
             {
                 m_Mode = ESchedulerMode.ProgService,
                 m_PipMode = m_bDualTunerMode = ServiceTools.UI_OsIni.ReadBool("Options", "DualTunerEnabled", false),
@@ -124,7 +124,7 @@ namespace NetSchedulerService
                 m_pCommandPerformance = this
             };
 
-            if (SchedulerProcessor.Start(_Params) == true)
+            if (SchedulerProcessor.Start(param) == true)
             {
                 ServiceTools.Log("StartScheduler OK");
             }
