@@ -90,8 +90,8 @@ namespace CommonWin32
                         {
                             Directory.CreateDirectory(dataFolder);
                             ExportImport.MoveDataFiles(
-                              (NoPCL.PclFolder)new NoPCLImp.PclFolderImp(approot),
-                              (NoPCL.PclFolder)new NoPCLImp.PclFolderImp(dataFolder)
+                              new NoPCLImp.PclFolderImp(approot),
+                              new NoPCLImp.PclFolderImp(dataFolder)
                             );
                         }
                         catch

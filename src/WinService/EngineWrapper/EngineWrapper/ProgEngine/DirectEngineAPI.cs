@@ -152,7 +152,7 @@ namespace EngineWrapper.ProgEngine
         {
             if (bmp == System.IntPtr.Zero)
             {
-                Owner.OnBitmapSubtitles(new GraphID(graphID), (BitmapSubtitlesParams)null);
+                Owner.OnBitmapSubtitles(new GraphID(graphID), null);
             }
             else
             {
