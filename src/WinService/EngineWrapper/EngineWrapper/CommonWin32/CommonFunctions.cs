@@ -73,11 +73,11 @@ namespace CommonWin32
             }
             else if (sMode == "all")
             {
-                sPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + Path.DirectorySeparatorChar + GlobalCPC.AppFolderName + Path.DirectorySeparatorChar; ;
+                sPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + Path.DirectorySeparatorChar + GlobalCPC.AppFolderName + Path.DirectorySeparatorChar;
             }
             else if (sMode == "user")
             {
-                sPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + Path.DirectorySeparatorChar + GlobalCPC.AppFolderName + Path.DirectorySeparatorChar; ;
+                sPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + Path.DirectorySeparatorChar + GlobalCPC.AppFolderName + Path.DirectorySeparatorChar;
             }
             else
             {
@@ -86,18 +86,11 @@ namespace CommonWin32
                     string dataFolder = Path.Combine(approot, "data");
                     if (!Directory.Exists(dataFolder))
                     {
-                        try
-                        {
-                            Directory.CreateDirectory(dataFolder);
-                            ExportImport.MoveDataFiles(
-                              new NoPCLImp.PclFolderImp(approot),
-                              new NoPCLImp.PclFolderImp(dataFolder)
-                            );
-                        }
-                        catch
-                        {
-                            throw;
-                        }
+                        Directory.CreateDirectory(dataFolder);
+                        ExportImport.MoveDataFiles(
+                          new NoPCLImp.PclFolderImp(approot),
+                          new NoPCLImp.PclFolderImp(dataFolder)
+                        );
                     }
                     else
                     {
@@ -109,7 +102,7 @@ namespace CommonWin32
                 }
                 catch
                 {
-                    sPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + Path.DirectorySeparatorChar + GlobalCPC.AppFolderName + Path.DirectorySeparatorChar; ;
+                    sPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + Path.DirectorySeparatorChar + GlobalCPC.AppFolderName + Path.DirectorySeparatorChar;
                 }
             }
             return sPath;
