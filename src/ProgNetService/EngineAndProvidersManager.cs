@@ -193,9 +193,7 @@ namespace NetSchedulerService
             if (EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi != null)
                 EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi.OsWrapper.EnAPI_EnableLog(ServiceTools.GetLogsDirectoryPathAndRemeveOld(""), ServiceTools.IsLogsEnabled() ? 1 : 0);
             CPC.CpcApi2.Init(new CDCPCOwner());
-         
 
-            string configName = Path.Combine(ServiceTools.GetApplicationDataPath(), "ProgTV.ini");
 			CpcEnginesOptions.LoadSettingsIfFirstTime(
 				new Tools.NetIniFile(new PclFileImp(GetConfigOsName()), false, null),
 				new Tools.NetIniFile(new PclFileImp(GetConfigCommonName()), false, null)
@@ -295,7 +293,7 @@ namespace NetSchedulerService
         {
             if (updateType == ERecordUpdateType.COMPLITED || updateType == ERecordUpdateType.ERROR)
             {
-                ServiceTools.Log("CGraphManager::FromEngine_Record_UpdateStatus- Complited"); ;
+                ServiceTools.Log("CGraphManager::FromEngine_Record_UpdateStatus- Complited");
 
                 _RecordSessionsManager.OnAfterStopRecord(id);
                 SchedulerProcessor.AfterStopRecord(id, null);                
@@ -336,8 +334,7 @@ namespace NetSchedulerService
 			if (ch == null)
 				ch = ch2.ToNormalChannel();
 
-			List<ProviderParams> p = new List<ProviderParams>();
-			p = TvSourcesManager._m.FindSameDiseqTreeItems(provider, ch.m_ID);
+			List<ProviderParams> p = TvSourcesManager._m.FindSameDiseqTreeItems(provider, ch.m_ID);
 			DateTime utcTime = ChannelTime.GetTimeForOtt();
 			if (provider.UpdateDynamicUrlBeforeOpenChannel(
 				new Providers.OTTBase.GetUrlBaseParams(graphID, ch, ch, utcTime, EPlayerWay.PLAYBACK),
