@@ -13,10 +13,7 @@ namespace ProgDVBPlatformDependedCode
 	{
 		public override IBaseEngine Engines_CreatePlaybackEngine(GraphID graphID, EPlaybackEngineType way, ref string error)
 		{
-			IBaseEngine ret = base.Engines_CreatePlaybackEngine(graphID, way, ref error);
-			if (ret != null)
-				return ret;
-			return null;
+			return base.Engines_CreatePlaybackEngine(graphID, way, ref error);
 		}
 		public override BaseUIPlayerImplementation IMediaPlayerPlusOwner_CreatePlayerImplementation(MediaPlayerOwnerForEngine owner)
 		{
