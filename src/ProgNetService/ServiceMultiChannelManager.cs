@@ -7,7 +7,7 @@ namespace NetSchedulerService
 {
 	class ServiceMultiChannelManager : MultiChannelManagerBase
 	{
-		public override CPC.Engines.MultiChannel.IBackgroundRecordPage IMultiChannelCreator_CreateBackgroundRecordPage(MultiChannelManagerBase m, BackgroundPageStatic recStatci)
+		public override CPC.Engines.MultiChannel.IBackgroundRecordPage IMultiChannelCreator_CreateBackgroundRecordPage(MultiChannelManagerBase m, BackgroundPageStatic recStatic)
 		{
 			return null;
 		}

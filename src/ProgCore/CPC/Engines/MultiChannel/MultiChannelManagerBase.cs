@@ -15,7 +15,7 @@ namespace CPC.Engines.MultiChannel
 		public static MultiChannelManagerBase g_MultiChannelManagerBase;
 		static UpdateRecordStateHandler g_OnRecordEnd;
 
-		public abstract IBackgroundRecordPage IMultiChannelCreator_CreateBackgroundRecordPage(MultiChannelManagerBase m, BackgroundPageStatic recStatci);
+		public abstract IBackgroundRecordPage IMultiChannelCreator_CreateBackgroundRecordPage(MultiChannelManagerBase m, BackgroundPageStatic recStatic);
 		public abstract IPipPanelsPage IMultiChannelCreator_CreatePipPanelsPage(MultiChannelManagerBase m, PipPanelsPageStatic pipStatic);
 		public abstract IVideoPage IMultiChannelCreator_ChannelVideoPage(MultiChannelManagerBase m, GraphID id, string caption);
 		public abstract void RemoveEmptyBlackPanel();

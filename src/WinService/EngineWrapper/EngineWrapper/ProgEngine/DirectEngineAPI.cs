@@ -54,7 +54,7 @@ namespace EngineWrapper.ProgEngine
         public delegate void OnChangeTunerStateHandler(int graphID, int state, int bufferLevel, int peers);
         public delegate void OnNotSupportedChannelHandler(IntPtr url, IntPtr type, int operation, bool permanent);
         public delegate void OnMediaPropertiesHandler(int graphID, IntPtr mtHandle);
-        public delegate void OnAddEpgEventHandler(int sid, UInt64 TransponderID, uint devID, int tid, int nid, int content, Int64 utcTime, int duataion, IntPtr javaText);
+        public delegate void OnAddEpgEventHandler(int sid, UInt64 TransponderID, uint devID, int tid, int nid, int content, Int64 utcTime, int duration, IntPtr text);
         public delegate void OnTextSubtitlesHandler(int graphID, int charsPerLine, IntPtr line3);
         public delegate void OnBitmapSubtitlesHandler(int graphID, IntPtr bmp, int dataSize, bool ext, bool last, float left, float top, float right, float bottom, int displayWidth, int displayHeight);
         public delegate void OnUpdateDynamicUrlHandler(int graphID, IntPtr line);
@@ -112,9 +112,9 @@ namespace EngineWrapper.ProgEngine
             Owner.OnMediaProperties(new GraphID(graphID), url);
         }
 
-        public static void OnAddEpgEvent(int sid, UInt64 TransponderID, uint devID, int tid, int nid, int content, Int64 utcTime, int duataion, IntPtr text)
+        public static void OnAddEpgEvent(int sid, UInt64 TransponderID, uint devID, int tid, int nid, int content, Int64 utcTime, int duration, IntPtr text)
         {
-            Owner.OnAddEpgEvent(sid, TransponderID, devID, tid, nid, content, utcTime, duataion, DirectEngineAPIConvert.MyPtrToString(text));
+            Owner.OnAddEpgEvent(sid, TransponderID, devID, tid, nid, content, utcTime, duration, DirectEngineAPIConvert.MyPtrToString(text));
         }
 
         public static void OnAfterScanTransponder(int signal_locked)
